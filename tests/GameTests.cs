@@ -135,9 +135,9 @@ public class GameTests
     [Fact]
     public void EscapePausesAndGoOnResumesFromWhereItStood()
     {
-        Do("start", "wait 30", "esc", "wait 10");
+        Do("start", "wait 30", "esc");
         float box = X;
-        Do("goon");
+        Do("wait 10", "goon");
         Assert.Equal(box - 2 * Game.Step, X, 3);
     }
 
