@@ -58,12 +58,13 @@ public static class Game
         static string F(float value, string format = "0.00") => value.ToString(format, CultureInfo.InvariantCulture);
         var buttons = new[] { (gm.startBtn, "start"), (gm.goOnBtn, "goOn " + gm.goOnBtn.transform.Find("Text").GetComponent<Text>().text), (gm.endBtn, "end"), (gm.backBtn, "back") };
         float angle = fish.transform.eulerAngles.z;
+        GameObject gate = Gate();
         return string.Join(" | ", gm.gameState,
             "dialog: " + (gm.dialog.IsActive() ? gm.contentText.text : "-"),
             "buttons: " + string.Join(", ", buttons.Where(b => b.Item1.isActiveAndEnabled).Select(b => b.Item2)),
             "fish: y=" + F(fish.transform.position.y) + " angle=" + F(angle > 180 ? angle - 360 : angle, "0.0"),
             "boxes: " + string.Join(", ", Boxes().Select(b => F(b.transform.position.x) + "," + F(b.transform.position.y)).DefaultIfEmpty("-")),
-            "gate: " + (Gate() == null ? "-" : F(Gate().transform.position.x)),
+            "gate: " + (gate == null ? "-" : F(gate.transform.position.x)),
             "bg: " + string.Join(", ", tiles.Select(t => F(t.transform.position.x) + " " + t.GetComponent<SpriteRenderer>().sprite.name)),
             "wave: " + wave.GetComponent<MeshRenderer>().material.mainTexture.name,
             "test: " + gm.testText.text);

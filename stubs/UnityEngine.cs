@@ -153,7 +153,7 @@ public class Rigidbody2D : Component
         Vector3 before = transform.position;
         transform.position = before + new Vector3(velocity.x, velocity.y, 0) * dt;
         Collider2D own = GetComponent<Collider2D>();
-        foreach (Collider2D other in Player.Live<Collider2D>().Where(other => other != own && Touches(other)))
+        foreach (Collider2D other in Player.Live<Collider2D>().Where(other => other != own && Overlap(own, other)))
         {
             transform.position = before;
             velocity = new Vector2(0, 0);
@@ -162,11 +162,10 @@ public class Rigidbody2D : Component
         }
     }
 
-    bool Touches(Collider2D other)
+    static bool Overlap(Collider2D a, Collider2D b)
     {
-        Vector3 d = transform.position - other.transform.position;
-        Vector2 size = GetComponent<Collider2D>().size;
-        return Math.Abs(d.x) < (size.x + other.size.x) / 2 && Math.Abs(d.y) < (size.y + other.size.y) / 2;
+        Vector3 d = a.transform.position - b.transform.position;
+        return Math.Abs(d.x) < (a.size.x + b.size.x) / 2 && Math.Abs(d.y) < (a.size.y + b.size.y) / 2;
     }
 }
 
