@@ -137,6 +137,7 @@ public class GameTests
     {
         Do("start", "wait 30", "esc");
         float box = X;
+        Assert.StartsWith("Pause | dialog: 此", Shown());
         Do("wait 10", "goon");
         Assert.Equal(box - 2 * Game.Step, X, 3);
     }
