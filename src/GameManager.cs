@@ -49,9 +49,6 @@ public class GameManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Runs first, so a pause from Escape shows the dialog and its message in the same frame.
-        BackCheck();
-
         //更换对话框显示状态
         dialog.gameObject.SetActive(gameState != GameState.Running);
         startBtn.gameObject.SetActive(gameState == GameState.Ready);
@@ -63,6 +60,10 @@ public class GameManager : MonoBehaviour
 
         //更改文本
         goOnBtn.transform.Find("Text").GetComponent<Text>().text = gameState == GameState.Pause ? "继续放生" : "再来一次";
+
+        // Runs before the state text is chosen, so a pause from Escape shows the right message in
+        // the same frame.
+        BackCheck();
 
         if(gameState == GameState.Ready) {
             contentText.text = dialogContent[0];
@@ -165,8 +166,8 @@ public class GameManager : MonoBehaviour
         // Android手机返回键，只能监听KeyCode.Escape
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            // Escape only pauses while Running, so it cannot override an end result.
-            if(gameState == GameState.Running) gameState = GameState.Pause;
+            // Escape only pauses when no dialog is open, so it cannot override an end result.
+            if(!dialog.IsActive()) gameState = GameState.Pause;
         }
 
     }

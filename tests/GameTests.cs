@@ -135,7 +135,7 @@ public class GameTests
     [Fact]
     public void EscapePausesAndGoOnResumesFromWhereItStood()
     {
-        Do("start", "wait 30", "esc");
+        Do("start", "wait 30", "esc", "wait 1");
         float box = X;
         Assert.StartsWith("Pause | dialog: 此", Shown());
         Do("wait 10", "goon");
