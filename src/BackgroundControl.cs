@@ -19,7 +19,7 @@ public class BackgroundControl : MonoBehaviour
     {
         
         //每次随机选区一张作为背景图片
-        Sprite bg = bgs[(UnityEngine.Random.Range(0, bgs.Length))];
+        Sprite bg = bgs[UnityEngine.Random.Range(0, bgs.Length)];
         this.GetComponent<SpriteRenderer>().sprite = bg;
 
     }

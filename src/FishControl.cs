@@ -37,7 +37,7 @@ public class FishControl : MonoBehaviour
         // to 180 before clamping to ±MaxAngle.
         Vector3 t = transform.eulerAngles;
         t.z += rBody.velocity.y;
-        t.z   = (t.z) - 180f;
+        t.z -= 180f;
         if (t.z > 0) t.z -= 180f;
         else t.z += 180f;
         t.z = Mathf.Clamp(t.z, -MaxAngle, MaxAngle);

@@ -90,11 +90,11 @@ public class GameManager : MonoBehaviour
     }
 
     void BoxBorn() {
-        bool up = Random.Range(0,2) == 1? true:false;
+        bool up = Random.Range(0,2) == 1;
         // boxPos_y is a random magnitude; up picks its sign, placing the obstacle above or below
         // the centre.
-        boxPos_y = (Random.Range(minPox_y, maxPox_y));
-        GameObject box = boxObjs[(Random.Range(0, boxObjs.Length))];
+        boxPos_y = Random.Range(minPox_y, maxPox_y);
+        GameObject box = boxObjs[Random.Range(0, boxObjs.Length)];
         Vector3 tPosition = new Vector3(boxPos_x, up ? (-1) * boxPos_y : boxPos_y, box.transform.position.z);
 
         //生成正常方块
